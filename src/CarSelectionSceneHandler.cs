@@ -384,7 +384,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
             ShowRoomCars[ShowRoomCarIndex].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("plates")).gameObject.SetActive(true);
         }
         ShowRoomCars[ShowRoomCarIndex].transform.GetChild(0).GetChild(PlayerPrefs.GetInt("wheels")).gameObject.SetActive(true);
-        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.GetComponent<rotate>().enabled = true;
+        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.GetComponent<EpicToonFX.ETFXRotation>().enabled = true;
 
     }
 
@@ -511,7 +511,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
     /// </summary>
     public void RestCarPos()
     {
-        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.GetComponent<rotate>().enabled = false;
+        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.GetComponent<EpicToonFX.ETFXRotation>().enabled = false;
         ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.position = CarPos[ShowRoomCarIndex].transform.position;
         ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.rotation = CarPos[ShowRoomCarIndex].transform.rotation;
     }

@@ -59,14 +59,14 @@ public class GamePlay : MonoBehaviour
 
         if (PlayerPrefs.GetInt("PlatePurchased" + CarSelectionSceneHandler.instance.PlatesIndex) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + CarSelectionSceneHandler.instance.ShowRoomCarIndex) == 1)
         {
-            PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("PlatePurchased") + CarSelectionSceneHandler.instance.PlatesIndex).gameObject.SetActive(true);
+            PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("plates")).gameObject.SetActive(true);
         }
 
         for (int i = 0; i <= 3; i++)
         {
             // Each wheel slot 0 to 3 holds its own set of variants, and the chosen variant index
             // is turned on in every slot.
-            PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(0).GetChild(i).GetChild(PlayerPrefs.GetInt("WheelPurchased") + CarSelectionSceneHandler.instance.WheelIndex).gameObject.SetActive(true);
+            PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(0).GetChild(i).GetChild(PlayerPrefs.GetInt("wheels")).gameObject.SetActive(true);
         }
 
         GoogleAnalyticsV4.instance.LogScreen("GamePlay");
@@ -127,7 +127,7 @@ public class GamePlay : MonoBehaviour
         secondsCount = PlayerPrefs.GetInt("sec");
 
 
-        PlayerCars[PlayerPrefs.GetInt("car")].transform.position = CarConditioner.instance.CheckPoints[0].transform.GetChild(1).position;
+        PlayerCars[PlayerPrefs.GetInt("car")].transform.position = CarConditioner.instance.CheckPoints[0].transform.GetChild(0).position;
         PlayerCars[PlayerPrefs.GetInt("car")].transform.rotation = CarConditioner.instance.CheckPoints[0].transform.GetChild(0).rotation;
 
     }
