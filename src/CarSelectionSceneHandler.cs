@@ -92,6 +92,32 @@ public class CarSelectionSceneHandler : MonoBehaviour
     }
     void Update()
     {
+        if (WheelCamBool)
+        {
+            WheelCamBool = !CamLerp(WheelCamPos);
+        }
+        if (PaintCamBool)
+        {
+            PaintCamBool = !CamLerp(PaintCamPos);
+        }
+        if (PlatesCamBool)
+        {
+            PlatesCamBool = !CamLerp(PlatesCamPos);
+        }
+        if (CamIntPosBool && CamLerp(CamIntPos))
+        {
+            BackCamOff();
+        }
+    }
+
+    /// <summary>
+    /// Eases Cam toward the view at rate a per second; true once it is there.
+    /// </summary>
+    bool CamLerp(GameObject view)
+    {
+        Cam.transform.position = Vector3.Lerp(Cam.transform.position, view.transform.position, a * Time.deltaTime);
+        Cam.transform.rotation = Quaternion.Lerp(Cam.transform.rotation, view.transform.rotation, a * Time.deltaTime);
+        return Vector3.Distance(Cam.transform.position, view.transform.position) < 0.01f;
     }
 
     void PartiacalEffects()
@@ -476,7 +502,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
     }
     public void CamLerpPlatesF()
     {
-
+        PlatesCamBool = true;
     }
     public void CostomizionBackBtnF()
     {
@@ -487,6 +513,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
     }
     public void CamLerpBackF()
     {
+        CamIntPosBool = true;
     }
 
 
