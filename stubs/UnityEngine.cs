@@ -277,8 +277,8 @@ namespace UnityEngine
     {
         public Transform parent;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
+        Vector3 localPosition;
+        Quaternion localRotation = Quaternion.identity;
 
         public Vector3 position
         {
@@ -651,7 +651,7 @@ namespace UnityEngine
         public static int width = 1000;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Moved, Ended }
 
     public struct Touch
     {
