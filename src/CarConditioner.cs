@@ -78,7 +78,7 @@ public class CarConditioner : MonoBehaviour
         if (!Failed)
         {
             RaycastHit hit;
-            bool hasHit = Physics.Raycast(transform.position, Vector3.down, out hit, layermask);
+            bool hasHit = Physics.Raycast(transform.position, Vector3.down, out hit, DisToGround, layermask);
             // Only hits on the "track" layer count as ground. Any other hit counts as airborne.
             if (!hasHit || hit.transform.gameObject.layer != LayerMask.NameToLayer("track"))
             {

@@ -58,7 +58,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
         if (PlayerPrefs.GetInt("CarCheckColor" + ShowRoomCarIndex) == 1)
         {
             print("chal ra hai");
-            Body[0].GetComponent<Renderer>().material.SetColor("Color_383CF04C", PlayerPrefsX.GetColor("color" + ShowRoomCarIndex));
+            Body[ShowRoomCarIndex].GetComponent<Renderer>().material.SetColor("Color_383CF04C", PlayerPrefsX.GetColor("color" + ShowRoomCarIndex));
 
         }
 
@@ -72,9 +72,8 @@ public class CarSelectionSceneHandler : MonoBehaviour
         // The "wheels" key is shared by every car. When it has never been saved, GetInt returns 0,
         // so wheel variant 0 shows.
         ShowRoomCars[ShowRoomCarIndex].transform.GetChild(0).GetChild(PlayerPrefs.GetInt("wheels")).gameObject.SetActive(true);
-        // A plate shows only if the current PlatesIndex was bought and this car has a plate flag
-        // set.
-        if (PlayerPrefs.GetInt("PlatePurchased" + PlatesIndex) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + ShowRoomCarIndex) == 1)
+        // A plate shows only if the saved plate was bought and this car has a plate flag set.
+        if (PlayerPrefs.GetInt("PlatePurchased" + PlayerPrefs.GetInt("plates")) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + ShowRoomCarIndex) == 1)
         {
             ShowRoomCars[ShowRoomCarIndex].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("plates")).gameObject.SetActive(true);
         }
@@ -382,8 +381,8 @@ public class CarSelectionSceneHandler : MonoBehaviour
             PlayerPrefs.SetInt("WheelPurchased" + WheelIndex, 1);
             // Marks the car as having a bought wheel, but not which wheel it was.
             PlayerPrefs.SetInt("CarCheckWheel" + ShowRoomCarIndex, 1);
-            print(PlayerPrefs.GetInt("WheelPurchased") + WheelIndex);
-            print(PlayerPrefs.GetInt("CarCheckWheel") + ShowRoomCarIndex);
+            print(PlayerPrefs.GetInt("WheelPurchased" + WheelIndex));
+            print(PlayerPrefs.GetInt("CarCheckWheel" + ShowRoomCarIndex));
             WheelBuyBTn.SetActive(false);
             WheelSelectBtn.SetActive(true);
         }
@@ -404,8 +403,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
             ShowRoomCars[ShowRoomCarIndex].transform.GetChild(0).GetChild(i).gameObject.SetActive(false);
             ShowRoomCars[ShowRoomCarIndex].transform.GetChild(1).GetChild(i).gameObject.SetActive(false);
         }
-        // Checked against the current PlatesIndex, not the saved "plates" value.
-        if (PlayerPrefs.GetInt("PlatePurchased" + PlatesIndex) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + ShowRoomCarIndex) == 1)
+        if (PlayerPrefs.GetInt("PlatePurchased" + PlayerPrefs.GetInt("plates")) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + ShowRoomCarIndex) == 1)
         {
             ShowRoomCars[ShowRoomCarIndex].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("plates")).gameObject.SetActive(true);
         }
@@ -479,8 +477,8 @@ public class CarSelectionSceneHandler : MonoBehaviour
             PlayerPrefs.SetInt("PlatePurchased" + PlatesIndex, 1);
             // Marks the car as having a bought plate, but not which plate it was.
             PlayerPrefs.SetInt("CarCheckPlate" + ShowRoomCarIndex, 1);
-            print(PlayerPrefs.GetInt("PlatePurchased") + PlatesIndex);
-            print(PlayerPrefs.GetInt("CarCheckPlate") + ShowRoomCarIndex);
+            print(PlayerPrefs.GetInt("PlatePurchased" + PlatesIndex));
+            print(PlayerPrefs.GetInt("CarCheckPlate" + ShowRoomCarIndex));
             PlatesBuyBtn.SetActive(false);
             PlatesSelectBtn.SetActive(true);
         }

@@ -57,7 +57,7 @@ public class GamePlay : MonoBehaviour
 
         PlayerCars[PlayerPrefs.GetInt("car")].SetActive(true);
 
-        if (PlayerPrefs.GetInt("PlatePurchased" + CarSelectionSceneHandler.instance.PlatesIndex) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + CarSelectionSceneHandler.instance.ShowRoomCarIndex) == 1)
+        if (PlayerPrefs.GetInt("PlatePurchased" + PlayerPrefs.GetInt("plates")) == 1 && PlayerPrefs.GetInt("CarCheckPlate" + CarSelectionSceneHandler.instance.ShowRoomCarIndex) == 1)
         {
             PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("plates")).gameObject.SetActive(true);
         }

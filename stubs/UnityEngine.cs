@@ -530,13 +530,13 @@ namespace UnityEngine
     public static class Physics
     {
         /// <summary>
-        /// The nearest active collider box, centred on its object, that the ray meets within
-        /// maxDistance.
+        /// The nearest active collider box, centred on its object and on a layer in layerMask, that
+        /// the ray meets within maxDistance.
         /// </summary>
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
-            foreach (Collider c in Engine.components.OfType<Collider>().Where(c => c.gameObject.activeInHierarchy))
+            foreach (Collider c in Engine.components.OfType<Collider>().Where(c => c.gameObject.activeInHierarchy && (layerMask & 1 << c.gameObject.layer) != 0))
             {
                 float near = 0, far = maxDistance;
                 for (int i = 0; i < 3; i++)

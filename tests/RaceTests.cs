@@ -221,6 +221,15 @@ public class RaceTests
     }
 
     [Fact]
+    public void R8_ThreeSecondsHighAboveTheTrackWrecksTheCar()
+    {
+        New();
+        Race();
+        Do("move 0 5 0", "wait 3.02");
+        Assert.True(CarConditioner.instance.Failed);
+    }
+
+    [Fact]
     public void R9_PauseResumeRetryHomeAndRespawn()
     {
         GamePlay p = Resume(4);
