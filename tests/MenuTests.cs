@@ -8,7 +8,7 @@ public class MenuTests
     [InlineData(1, false, 0f)]
     [InlineData(2, true, 1f)]
     [InlineData(0, true, 0.5f)]
-    public void M1_MenuOpensWithSavedSoundAdsAndAnalytics(int mute, bool soundShown, float volume)
+    public void MenuOpensWithSavedSoundAdsAndAnalytics(int mute, bool soundShown, float volume)
     {
         string log = New(false, () =>
         {
@@ -24,7 +24,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M2_SoundOnOffIsSavedForTheNextMenu()
+    public void SoundOnOffIsSavedForTheNextMenu()
     {
         New();
         Do("click mute");
@@ -37,7 +37,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M3_PlayShowsLoadingThenTheShowroom()
+    public void PlayShowsLoadingThenTheShowroom()
     {
         New();
         Menu menu = Object.FindObjectOfType<Menu>();
@@ -51,7 +51,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M4_MoreGamesAndRateUsOpenTheStore()
+    public void MoreGamesAndRateUsOpenTheStore()
     {
         New();
         Assert.Contains("Open URL: https://play.google.com/store/apps/developer?id=", Do("click More"));
@@ -59,7 +59,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M5_ExitEndsTheGame()
+    public void ExitEndsTheGame()
     {
         New();
         Do("click ExitBtn");

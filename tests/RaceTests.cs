@@ -17,7 +17,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R1_RaceOpensWithTheChosenCarColourPartsCashAndClock()
+    public void RaceOpensWithTheChosenCarColourPartsCashAndClock()
     {
         New(false, () =>
         {
@@ -43,7 +43,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R1_AnUnpaintedCarTakesItsSavedColourOnTheMaterial()
+    public void AnUnpaintedCarTakesItsSavedColourOnTheMaterial()
     {
         New(false, () => PlayerPrefsX.SetColor("color0", new Color(1, 0, 0)));
         Material body = Race().Body[0].GetComponent<Renderer>().material;
@@ -52,7 +52,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R2_AFreshStartCountsDownThenStarts()
+    public void AFreshStartCountsDownThenStarts()
     {
         New();
         GamePlay p = Race();
@@ -66,7 +66,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R3_AResumeStartsAtTheSavedCheckpoint()
+    public void AResumeStartsAtTheSavedCheckpoint()
     {
         GamePlay p = Resume(3);
         Near(CarConditioner.instance.CheckPoints[3].transform.GetChild(0).position, Car.position);
@@ -76,7 +76,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R4_TheClockCountsAndRollsMinutes()
+    public void TheClockCountsAndRollsMinutes()
     {
         New();
         GamePlay p = Race();
@@ -88,7 +88,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R5_ACheckpointAdvancesRewardsAndSaves()
+    public void ACheckpointAdvancesRewardsAndSaves()
     {
         New();
         GamePlay p = Race();
@@ -110,7 +110,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R5_CashCountsUpByFiveThenOne()
+    public void CashCountsUpByFiveThenOne()
     {
         New();
         GamePlay p = Race();
@@ -123,7 +123,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R6_TheLastCheckpointCompletesTheGame()
+    public void TheLastCheckpointCompletesTheGame()
     {
         New(false, () => PlayerPrefs.SetInt("checkpoint", 9));
         GamePlay p = Race();
@@ -138,7 +138,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R7_PickupsFillNosTakeTimeAndBreakGlass()
+    public void PickupsFillNosTakeTimeAndBreakGlass()
     {
         New();
         GamePlay p = Race();
@@ -161,7 +161,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R7_TheBoostButtonIsOffAtAnEmptyFill()
+    public void TheBoostButtonIsOffAtAnEmptyFill()
     {
         New();
         GamePlay p = Race();
@@ -176,7 +176,7 @@ public class RaceTests
     [InlineData("slowmo2", 2)]
     [InlineData("slowmo3", 3)]
     [InlineData("slowmo4", 4)]
-    public void R7_SlowMotionSwitchesToAShotCameraForTwoGameSeconds(string trigger, int camera)
+    public void SlowMotionSwitchesToAShotCameraForTwoGameSeconds(string trigger, int camera)
     {
         New();
         GamePlay p = Race();
@@ -192,7 +192,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R8_ThreeSecondsOffTheTrackWrecksTheCarOnce()
+    public void ThreeSecondsOffTheTrackWrecksTheCarOnce()
     {
         New();
         GamePlay p = Race();
@@ -212,7 +212,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R8_LandingBeforeThreeSecondsResetsTheAirTime()
+    public void LandingBeforeThreeSecondsResetsTheAirTime()
     {
         New();
         Race();
@@ -221,7 +221,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R8_ThreeSecondsHighAboveTheTrackWrecksTheCar()
+    public void ThreeSecondsHighAboveTheTrackWrecksTheCar()
     {
         New();
         Race();
@@ -230,7 +230,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R9_PauseResumeRetryHomeAndRespawn()
+    public void PauseResumeRetryHomeAndRespawn()
     {
         GamePlay p = Resume(4);
         Assert.Contains("Ad: interstitial (pause)", Do("click Pause"));
@@ -253,7 +253,7 @@ public class RaceTests
     [InlineData("Steering", true, false)]
     [InlineData("Accele", false, true)]
     [InlineData("simple", false, false)]
-    public void R10_SteeringModesSetTheControllerAndResume(string mode, bool wheel, bool accelerometer)
+    public void SteeringModesSetTheControllerAndResume(string mode, bool wheel, bool accelerometer)
     {
         New();
         Race();
@@ -264,7 +264,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R11_TheVehicleCameraFitsTheCar()
+    public void TheVehicleCameraFitsTheCar()
     {
         New();
         Race();
@@ -278,7 +278,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R11_TheFitSkipsTrailsAndParticlesAndKeepsAHeightOfOne()
+    public void TheFitSkipsTrailsAndParticlesAndKeepsAHeightOfOne()
     {
         New();
         GameObject car = new GameObject("small car");
@@ -295,7 +295,7 @@ public class RaceTests
     [Theory]
     [InlineData(ETFXRotation.spaceEnum.Local, -0.87f, 1f)]
     [InlineData(ETFXRotation.spaceEnum.World, -1f, 0.87f)]
-    public void R12_TheTurntableSpinsAboutItsOwnOrTheWorldAxes(ETFXRotation.spaceEnum space, float y, float z)
+    public void TheTurntableSpinsAboutItsOwnOrTheWorldAxes(ETFXRotation.spaceEnum space, float y, float z)
     {
         New();
         Transform turntable = Showroom().ShowRoomCars[0].transform.parent;
@@ -306,7 +306,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void R12_RaceHelpersFaceFadeAndPlay()
+    public void RaceHelpersFaceFadeAndPlay()
     {
         New();
         GamePlay p = Race();

@@ -18,7 +18,7 @@ public class ShowroomTests
     static int[] ShownVariants(CarSelectionSceneHandler s, int part) => Enumerable.Range(0, 4).Where(i => Variant(s, part, i).activeSelf).ToArray();
 
     [Fact]
-    public void S1_ShowroomOpensWithStartingCashAndTheSavedCar()
+    public void ShowroomOpensWithStartingCashAndTheSavedCar()
     {
         New(false, () =>
         {
@@ -39,7 +39,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S2_BrowsingShowsOneCarWithItsPriceAndColour()
+    public void BrowsingShowsOneCarWithItsPriceAndColour()
     {
         New(false, () =>
         {
@@ -59,7 +59,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S2_NextStopsAtTheLastCarAndBackAtTheFirst()
+    public void NextStopsAtTheLastCarAndBackAtTheFirst()
     {
         New(false, () => PlayerPrefs.SetInt("PurchasedCar3", 1));
         CarSelectionSceneHandler s = Showroom();
@@ -76,7 +76,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S3_BuyingACarTakesThePriceAndOwnsIt()
+    public void BuyingACarTakesThePriceAndOwnsIt()
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -90,7 +90,7 @@ public class ShowroomTests
     [InlineData("click SHowRoomCarsNextButton", "click BuyCar")]
     [InlineData("click SelectWheels 3", "click BuyWheelBtn")]
     [InlineData("click SelectPlates 3", "click BuyPlateBtn")]
-    public void S3_ShortOfCashOnlyOpensThePanel(string select, string buy)
+    public void ShortOfCashOnlyOpensThePanel(string select, string buy)
     {
         New(false, () => PlayerPrefs.SetInt("cash", 40));
         CarSelectionSceneHandler s = Showroom();
@@ -101,7 +101,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S4_SelectShowsTheCurrentCarAlone()
+    public void SelectShowsTheCurrentCarAlone()
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -111,7 +111,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S5_WheelsArePreviewedBoughtAndSaved()
+    public void WheelsArePreviewedBoughtAndSaved()
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -127,7 +127,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S5_WheelZeroIsFreeAndABoughtWheelNeedsTheCarsFlag()
+    public void WheelZeroIsFreeAndABoughtWheelNeedsTheCarsFlag()
     {
         New(false, () => PlayerPrefs.SetInt("WheelPurchased1", 1));
         CarSelectionSceneHandler s = Showroom();
@@ -141,7 +141,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S6_PlatesArePreviewedBoughtAndSaved()
+    public void PlatesArePreviewedBoughtAndSaved()
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -158,7 +158,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S7_PaintingColoursAndSavesTheCurrentCar()
+    public void PaintingColoursAndSavesTheCurrentCar()
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -177,7 +177,7 @@ public class ShowroomTests
     [InlineData("CamLerpPlatesF", "PlatesCamPos")]
     [InlineData("WheelsF CostomizionBackBtnF", "CamIntPos")]
     [InlineData("PaintF CamLerpBackF", "CamIntPos")]
-    public void S8_CustomizeEasesTheCameraToEachView(string clicks, string view)
+    public void CustomizeEasesTheCameraToEachView(string clicks, string view)
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -190,7 +190,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S8_LeavingCustomizeRestoresTheSavedPartsAndTurntable()
+    public void LeavingCustomizeRestoresTheSavedPartsAndTurntable()
     {
         New(false, () => PlayerPrefs.SetInt("wheels", 1));
         CarSelectionSceneHandler s = Showroom();
@@ -207,7 +207,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S9_FreeCashAddsFiveHundred()
+    public void FreeCashAddsFiveHundred()
     {
         New();
         CarSelectionSceneHandler s = Showroom();
@@ -216,7 +216,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S10_GoOpensTheRaceAndBackTheMenu()
+    public void GoOpensTheRaceAndBackTheMenu()
     {
         New();
         Showroom();
@@ -229,7 +229,7 @@ public class ShowroomTests
     }
 
     [Fact]
-    public void S11_DraggingTheMouseOrbitsTheCamera()
+    public void DraggingTheMouseOrbitsTheCamera()
     {
         New();
         CinemachineFreeLook look = Showroom().Cam.GetComponent<CinemachineFreeLook>();
@@ -243,7 +243,7 @@ public class ShowroomTests
     [InlineData(600, false, 2f)]
     [InlineData(300, false, 5f)]
     [InlineData(600, true, 5f)]
-    public void S11_OnAndroidOnlyAFingerRightOfFortyPercentAndOffUIOrbits(int x, bool overUI, float input)
+    public void OnAndroidOnlyAFingerRightOfFortyPercentAndOffUIOrbits(int x, bool overUI, float input)
     {
         New(true);
         CinemachineFreeLook look = Showroom().Cam.GetComponent<CinemachineFreeLook>();
