@@ -305,20 +305,20 @@ public class CarConditioner : MonoBehaviour
     /// Cash counts up one step per frame: 5 while more than 5 remains, then 1. A reward of 12 takes
     /// 4 frames (5,5,1,1). A reward of zero or less adds nothing.
     /// </summary>
-    IEnumerator addCash(int r)
+    IEnumerator addCash(int reward)
     {
-        while (r > 0)
+        while (reward > 0)
         {
             yield return null;
-            if (r > 5)
+            if (reward > 5)
             {
                 PlayerCash += 5;
-                r -= 5;
+                reward -= 5;
             }
             else
             {
                 PlayerCash += 1;
-                r--;
+                reward--;
             }
             gamePlay.Cash.text = PlayerCash.ToString();
         }

@@ -561,9 +561,9 @@ public class CarSelectionSceneHandler : MonoBehaviour
     /// Unity reports load progress only up to 0.9 until activation, so dividing by 0.9 and clamping
     /// maps it to 0 to 1. For example, 0.45 becomes 50%.
     /// </summary>
-    IEnumerator LoadAsyncronously(string a)
+    IEnumerator LoadAsyncronously(string sceneName)
     {
-        AsyncOperation operation = SceneManager.LoadSceneAsync(a);
+        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
         while (!operation.isDone)
         {
             float progress = Mathf.Clamp01(operation.progress / 0.9f);

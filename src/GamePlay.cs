@@ -200,9 +200,9 @@ public class GamePlay : MonoBehaviour
         RCCCAM.SetActive(true);
     }
 
-    IEnumerator LoadAsyncronously(string a)
+    IEnumerator LoadAsyncronously(string sceneName)
     {
-        AsyncOperation operation = SceneManager.LoadSceneAsync(a);
+        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
         while (!operation.isDone)
         {
             float progress = Mathf.Clamp01(operation.progress / 0.9f);

@@ -80,7 +80,7 @@ public class RCC_CameraConfig : MonoBehaviour {
 
         Renderer[] renderers = obj.GetComponentsInChildren<Renderer>();
         Bounds combinedBounds = new Bounds();
-        bool dagi = false;
+        bool hasBounds = false;
 
         //Encapsulate for all renderers
         foreach (Renderer renderer in renderers)
@@ -91,9 +91,9 @@ public class RCC_CameraConfig : MonoBehaviour {
             if (renderer is ParticleSystemRenderer) continue;
             // Seeding from the first renderer avoids a default Bounds at the origin stretching the
             // box; with no usable renderers the result stays zero.
-            if (!dagi)
+            if (!hasBounds)
             {
-                dagi = true;
+                hasBounds = true;
                 combinedBounds = renderer.bounds;
             }
             else
