@@ -43,7 +43,7 @@ public class CarConditioner : MonoBehaviour
         instance = this;
         gamePlay = GamePlay.instance;
 
-        gamePlay.CheckPointNbrText.text = PlayerPrefs.GetInt("checkpoint").ToString()  + " / 10" + "  Check Points";
+        gamePlay.CheckPointNbrText.text = PlayerPrefs.GetInt("checkpoint") + " / 10" + "  Check Points";
         // The saved index must be a valid CheckPoints index. Only that checkpoint is switched on
         // here.
         CheckPointNbr = PlayerPrefs.GetInt("checkpoint");
@@ -103,7 +103,7 @@ public class CarConditioner : MonoBehaviour
             // to it.
             gamePlay.PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(2).gameObject.SetActive(true);
             gamePlay.PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(3).gameObject.SetActive(false);
-            RCC_Camera.instance.playerCar = gamePlay.PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(2).transform;
+            RCC_Camera.instance.playerCar = gamePlay.PlayerCars[PlayerPrefs.GetInt("car")].transform.GetChild(2);
             RCC_Camera.instance.GetPlayerCar();
             Debug.Log("failed");
             gamePlay.BrokenGalss.SetActive(true);
@@ -147,7 +147,7 @@ public class CarConditioner : MonoBehaviour
                 PlayerPrefs.SetInt("checkpoint", CheckPointNbr);
             }
             // The total shown is always 10, whatever the length of CheckPoints.
-            gamePlay.CheckPointNbrText.text =  CheckPointNbr.ToString() +" / 10"+ "  Check Points";
+            gamePlay.CheckPointNbrText.text =  CheckPointNbr + " / 10"+ "  Check Points";
             gamePlay.NosFillBtn.fillAmount = 1f;
             AddCash(gamePlay.RewardMoney[CheckPointNbr - 1]);
             RCC_CAM.transform.GetChild(1).gameObject.SetActive(true);
@@ -243,7 +243,7 @@ public class CarConditioner : MonoBehaviour
         // fresh.
         Time.timeScale = 0;
         PlayerPrefs.SetInt("checkpoint", 0);
-        gamePlay.GameCompleteText.text = " You Completed the game in " + gamePlay.minuteCount + " M  " + (int)gamePlay.secondsCount + " sec".ToString();
+        gamePlay.GameCompleteText.text = " You Completed the game in " + gamePlay.minuteCount + " M  " + (int)gamePlay.secondsCount + " sec";
         PlayerPrefs.SetInt("min", 0);
         PlayerPrefs.SetInt("sec", 0);
         AddsCalling.LevelCompleted();

@@ -52,9 +52,6 @@ public class CarSelectionSceneHandler : MonoBehaviour
 
         CashText.text = PlayerPrefs.GetInt("cash") + " $";
 
-        // CarInt is read here but nothing in this method uses it.
-        int CarInt = PlayerPrefs.GetInt("PurchasedCar" + ShowRoomCarIndex);
-
         if (PlayerPrefs.GetInt("CarCheckColor" + ShowRoomCarIndex) == 1)
         {
             print("chal ra hai");
@@ -408,7 +405,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
             ShowRoomCars[ShowRoomCarIndex].transform.GetChild(1).GetChild(PlayerPrefs.GetInt("plates")).gameObject.SetActive(true);
         }
         ShowRoomCars[ShowRoomCarIndex].transform.GetChild(0).GetChild(PlayerPrefs.GetInt("wheels")).gameObject.SetActive(true);
-        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.GetComponent<EpicToonFX.ETFXRotation>().enabled = true;
+        ShowRoomCars[ShowRoomCarIndex].transform.parent.GetComponent<EpicToonFX.ETFXRotation>().enabled = true;
 
     }
 
@@ -427,9 +424,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
 
         ColorPicker_.SetActive(true);
         // Points the color picker at the current car's body, so picked colors go to that car.
-        ColorPicker.instance.receiver = Body[CarSelectionSceneHandler.instance.ShowRoomCarIndex];
-
-        ColorPicker.instance.receiver = Body[CarSelectionSceneHandler.instance.ShowRoomCarIndex];
+        ColorPicker.instance.receiver = Body[ShowRoomCarIndex];
 
     }
     public void SelectPlates(int i)
@@ -536,9 +531,9 @@ public class CarSelectionSceneHandler : MonoBehaviour
     /// </summary>
     public void RestCarPos()
     {
-        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.GetComponent<EpicToonFX.ETFXRotation>().enabled = false;
-        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.position = CarPos[ShowRoomCarIndex].transform.position;
-        ShowRoomCars[ShowRoomCarIndex].transform.parent.transform.rotation = CarPos[ShowRoomCarIndex].transform.rotation;
+        ShowRoomCars[ShowRoomCarIndex].transform.parent.GetComponent<EpicToonFX.ETFXRotation>().enabled = false;
+        ShowRoomCars[ShowRoomCarIndex].transform.parent.position = CarPos[ShowRoomCarIndex].transform.position;
+        ShowRoomCars[ShowRoomCarIndex].transform.parent.rotation = CarPos[ShowRoomCarIndex].transform.rotation;
     }
 
     /// <summary>
@@ -568,8 +563,7 @@ public class CarSelectionSceneHandler : MonoBehaviour
         {
             float progress = Mathf.Clamp01(operation.progress / 0.9f);
             slider.value = progress;
-            float temp = progress * 100;
-            progressText.text = (temp.ToString("00") + "%");
+            progressText.text = (progress * 100).ToString("00") + "%";
             yield return null;
         }
     }

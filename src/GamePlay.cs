@@ -30,7 +30,7 @@ public class GamePlay : MonoBehaviour
 
     void Start()
     {
-        Env.gameObject.SetActive(true);
+        Env.SetActive(true);
         // RCCCAM turns on after a very short delay rather than in this frame.
         Invoke("camOn", 0.002f);
         instance = this;
@@ -162,7 +162,7 @@ public class GamePlay : MonoBehaviour
     {
 
         secondsCount += Time.deltaTime;
-        timerText.text = minuteCount + " M  " + (int)secondsCount + (" sec").ToString();
+        timerText.text = minuteCount + " M  " + (int)secondsCount + " sec";
         if (secondsCount >= 60)
         {
             minuteCount++;
@@ -207,8 +207,7 @@ public class GamePlay : MonoBehaviour
         {
             float progress = Mathf.Clamp01(operation.progress / 0.9f);
             slider.value = progress;
-            float temp = progress * 100;
-            progressText.text = (temp.ToString("00") + "%");
+            progressText.text = (progress * 100).ToString("00") + "%";
             yield return null;
         }
     }

@@ -86,9 +86,7 @@ public class Menu : MonoBehaviour {
 			float progress = Mathf.Clamp01 (operation.progress / .9f);
 			slider.value = progress;
 
-			float temp = progress * 100f;
-
-			ProgressText.text = temp.ToString ("00") + "%";
+			ProgressText.text = (progress * 100f).ToString ("00") + "%";
 
 			yield return null;
 		}

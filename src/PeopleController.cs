@@ -24,8 +24,7 @@ public class PeopleController : MonoBehaviour
 
 	public void SetTarget (Vector3 _target)
 	{
-		Vector3 temp = new Vector3 (_target.x, transform.position.y, _target.z);
-		transform.LookAt (temp);
+		transform.LookAt (new Vector3 (_target.x, transform.position.y, _target.z));
 	}
 
 	void Update ()

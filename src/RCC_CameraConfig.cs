@@ -102,8 +102,7 @@ public class RCC_CameraConfig : MonoBehaviour {
             }
         }
 
-        float maxExtent = Mathf.Max(combinedBounds.extents.x, combinedBounds.extents.y, combinedBounds.extents.z);
-        return maxExtent;
+        return Mathf.Max(combinedBounds.extents.x, combinedBounds.extents.y, combinedBounds.extents.z);
     }
 
 }
